@@ -52,7 +52,7 @@ namespace GameUI.Components
         }
 
         /// <summary>
-        /// Checks the states the children hold now, not which states they support.
+        /// Whether any active child has a state of that name, whatever state it shows now.
         /// </summary>
         public bool ContainsState(string state)
         {
@@ -61,7 +61,7 @@ namespace GameUI.Components
             bool found = false;
             for (int i = 0; i < children.Count; ++i)
             {
-                if (children[i].State == state)
+                if (children[i].ContainsState(state))
                 {
                     found = true;
                     break;

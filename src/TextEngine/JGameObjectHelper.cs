@@ -2,13 +2,13 @@ using UnityEngine;
 
 namespace GameUI.TextEngine
 {
-	public class JGameObjectHelper
+	public static class JGameObjectHelper
 	{
 		/// <summary>
 		/// With pivot and anchors at the top-left, anchoredPosition is an offset from the parent's
 		/// top-left corner, and negative y moves down.
 		/// </summary>
-		public static RectTransform AddTopLeftRectTransform(GameObject go, Vector2 position, Vector2 size)
+		public static RectTransform AddTopLeftRectTransform(this GameObject go, Vector2 position, Vector2 size)
 		{
 			RectTransform rt = go.AddComponent<RectTransform>();
 			rt.pivot = new Vector2(0, 1);
@@ -19,19 +19,19 @@ namespace GameUI.TextEngine
 			return rt;
 		}
 
-		public static void ResizeRectTransform(GameObject go, Vector2 size)
+		public static void ResizeRectTransform(this GameObject go, Vector2 size)
 		{
 			RectTransform rt = go.GetComponent<RectTransform>();
 			rt.sizeDelta = size;
 		}
 
-		public static void MoveRectTransform(GameObject go, Vector2 position)
+		public static void MoveRectTransform(this GameObject go, Vector2 position)
 		{
 			RectTransform rt = go.GetComponent<RectTransform>();
 			rt.anchoredPosition = position;
 		}
 
-		public static void AddToParent(GameObject child, GameObject parent)
+		public static void AddToParent(this GameObject child, GameObject parent)
 		{
 			// SetParent with one argument keeps the world position, so positions are set with
 			// anchoredPosition afterwards.

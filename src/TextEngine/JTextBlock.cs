@@ -45,6 +45,8 @@ namespace GameUI.TextEngine
 			textGenerationSettings.pivot = new Vector2(0, 1);
 			textGenerationSettings.richText = fontData.richText;
 			textGenerationSettings.font = fontData.font;
+			textGenerationSettings.fontSize = fontData.fontSize;
+			textGenerationSettings.fontStyle = fontData.fontStyle;
 			textGenerationSettings.horizontalOverflow = HorizontalWrapMode.Overflow;
 			textGenerationSettings.verticalOverflow = VerticalWrapMode.Overflow;
 

@@ -26,12 +26,12 @@ namespace GameUI.TextEngine
 
 		public static float GetTextPreferredWidth(string content)
 		{
-			return 20f;
+			return JTextBlock.GetTextContentSize(content).x;
 		}
 
 		public static float GetTextPreferredHeight(string content)
 		{
-			return 31f;
+			return JTextBlock.GetTextContentSize(content).y;
 		}
 
 		public JTextElement(string elementContent, JTextBlock textBlock)
@@ -173,9 +173,6 @@ namespace GameUI.TextEngine
 				_fragmentContent = Content.Substring(_lastCharIndex, end - _lastCharIndex);
 				_lastCharIndex = start;
 			}
-
-			// _fragmentWidth is only read for line-break fragments, so this only widens those.
-			_fragmentWidth += 2f;
 
 			if (_isLineBreak)
 			{
