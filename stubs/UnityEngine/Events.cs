@@ -17,11 +17,6 @@ namespace UnityEngine.Events
         {
             calls.Add(call);
         }
-
-        public void RemoveListener(TAction call)
-        {
-            calls.Remove(call);
-        }
     }
 
     public class UnityEvent : UnityEventBase<UnityAction>
@@ -67,7 +62,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
-        public Camera pressEventCamera { get; set; }
+        public Camera pressEventCamera { get; }
     }
 
     public interface IPointerDownHandler

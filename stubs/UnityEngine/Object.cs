@@ -114,8 +114,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A RectTransform takes the place of the Transform, keeping its parent, children and
-        /// local values.
+        /// A RectTransform takes the place of the Transform, keeping its parent.
         /// </summary>
         public Component AddComponent(Type type)
         {
@@ -229,7 +228,6 @@ namespace UnityEngine
         public override string name
         {
             get { return gameObject.name; }
-            set { gameObject.name = value; }
         }
 
         public T GetComponent<T>()
@@ -258,7 +256,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal static readonly List<Behaviour> all = new List<Behaviour>();
-        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         private bool _enabled = true;
         private bool _awake;
@@ -314,14 +311,10 @@ namespace UnityEngine
         /// </summary>
         internal void Call(string method)
         {
-            var key = (GetType(), method);
-            if (!methods.TryGetValue(key, out MethodInfo info))
+            MethodInfo info = null;
+            for (Type type = GetType(); info == null && type != typeof(Component); type = type.BaseType)
             {
-                for (Type type = GetType(); info == null && type != typeof(Component); type = type.BaseType)
-                {
-                    info = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                }
-                methods[key] = info;
+                info = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
             }
             if (info != null)
             {

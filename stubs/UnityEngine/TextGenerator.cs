@@ -18,21 +18,14 @@ namespace UnityEngine
     public enum FontStyle
     {
         Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Italic
     }
 
     public enum TextAnchor
     {
         UpperLeft,
-        UpperCenter,
         UpperRight,
-        MiddleLeft,
         MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
         LowerRight
     }
 

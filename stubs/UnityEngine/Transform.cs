@@ -68,14 +68,6 @@ namespace UnityEngine
             {
                 parent.children[parent.children.IndexOf(old)] = this;
             }
-            children.AddRange(old.children);
-            foreach (var child in children)
-            {
-                child.parent = this;
-            }
-            localPosition = old.localPosition;
-            localRotation = old.localRotation;
-            localScale = old.localScale;
         }
     }
 
@@ -89,14 +81,20 @@ namespace UnityEngine
 
         public Vector3 anchoredPosition3D
         {
-            get { return localPosition; }
             set { localPosition = value; }
         }
 
         public Vector2 sizeDelta { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin
+        {
+            set { }
+        }
+
+        public Vector2 anchorMax
+        {
+            set { }
+        }
 
         public Rect rect
         {

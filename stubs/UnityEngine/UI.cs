@@ -97,9 +97,9 @@ namespace UnityEngine.UI
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
+        public TextAnchor alignment { get; }
         public bool richText { get; set; } = true;
-        public float lineSpacing { get; set; } = 1;
+        public float lineSpacing { get; } = 1;
     }
 
     public class Text : MaskableGraphic

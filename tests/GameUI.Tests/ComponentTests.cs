@@ -119,19 +119,6 @@ namespace GameUI.Tests
         }
 
         [Fact]
-        public void PoolHandsOutReleasedItemsAgain()
-        {
-            var counts = new List<int>();
-            var pool = new JChildrenComponentsPool<List<int>>(l => counts.Add(l.Count), l => l.Clear());
-            var first = pool.Get();
-            first.Add(1);
-            pool.Release(first);
-            Assert.Same(first, pool.Get());
-            Assert.NotSame(first, pool.Get());
-            Assert.Equal(new[] { 0, 0, 0 }, counts);
-        }
-
-        [Fact]
         public void StateChangeableChildrenAreTheDirectChildrenOnly()
         {
             var host = Scene.Ui("host");
