@@ -224,6 +224,7 @@ namespace GameUI.Components
             onDestroy = null;
             onEnable = null;
             onDisable = null;
+            onPositionChanged = null;
             _transform = null;
             _go = null;
         }

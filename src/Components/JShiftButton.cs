@@ -72,6 +72,8 @@ namespace GameUI.Components
         protected override void Awake()
         {
             base.Awake();
+            // The hover slide is on by default. Set IsShift to false after Awake to turn it off.
+            IsShift = true;
             _rectTran = GetComponent<RectTransform>();
             _originalX = _rectTran.anchoredPosition.x;
             _originalY = _rectTran.anchoredPosition.y;
@@ -88,13 +90,19 @@ namespace GameUI.Components
         public override void OnPointerEnter(PointerEventData evtData)
         {
             base.OnPointerEnter(evtData);
-            Shift();
+            if (IsShift)
+            {
+                Shift();
+            }
         }
 
         public override void OnPointerExit(PointerEventData evtData)
         {
             base.OnPointerExit(evtData);
-            ShiftBack();
+            if (IsShift)
+            {
+                ShiftBack();
+            }
         }
 
         void Shift()

@@ -33,9 +33,9 @@ namespace GameUI.TextEngine
 
 		public static void AddToParent(this GameObject child, GameObject parent)
 		{
-			// SetParent with one argument keeps the world position, so positions are set with
-			// anchoredPosition afterwards.
-			child.transform.SetParent(parent.transform);
+			// False keeps the local position and scale, so a parent's scale does not resize the
+			// child; positions are set with anchoredPosition afterwards.
+			child.transform.SetParent(parent.transform, false);
 		}
 	}
 }

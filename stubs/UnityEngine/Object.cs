@@ -114,7 +114,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A RectTransform takes the place of the Transform, keeping its parent.
+        /// A RectTransform takes the place of the Transform, keeping its parent and local scale.
         /// </summary>
         public Component AddComponent(Type type)
         {

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine, not the engine: Transform and RectTransform. Anchors are taken
-// to sit on the parent's pivot, so anchoredPosition is the x,y of localPosition, and world
-// positions add up the localPositions (no rotation or scale).
+// to sit on the parent's pivot, so anchoredPosition is the x,y of localPosition, world positions
+// add up the localPositions (no rotation or scale), and world scales multiply the localScales.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,6 +27,16 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent)
         {
+            SetParent(newParent, true);
+        }
+
+        /// <summary>
+        /// With worldPositionStays the world position and scale are kept, so the local ones change.
+        /// </summary>
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            Vector3 position = worldPosition;
+            Vector3 scale = lossyScale;
             if (parent != null)
             {
                 parent.children.Remove(this);
@@ -35,6 +45,12 @@ namespace UnityEngine
             if (newParent != null)
             {
                 newParent.children.Add(this);
+            }
+            if (worldPositionStays)
+            {
+                Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
+                localPosition = parent == null ? position : position - parent.worldPosition;
+                localScale = new Vector3(scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z);
             }
             gameObject.SendActivation();
         }
@@ -61,9 +77,19 @@ namespace UnityEngine
             get { return parent == null ? localPosition : parent.worldPosition + localPosition; }
         }
 
+        internal Vector3 lossyScale
+        {
+            get
+            {
+                Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
+                return new Vector3(parentScale.x * localScale.x, parentScale.y * localScale.y, parentScale.z * localScale.z);
+            }
+        }
+
         internal void TakePlaceOf(Transform old)
         {
             parent = old.parent;
+            localScale = old.localScale;
             if (parent != null)
             {
                 parent.children[parent.children.IndexOf(old)] = this;

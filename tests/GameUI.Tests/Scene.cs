@@ -25,7 +25,7 @@ namespace GameUI.Tests
             rect.anchoredPosition = new Vector2(x, y);
             if (parent != null)
             {
-                go.transform.SetParent(parent.transform);
+                go.transform.SetParent(parent.transform, false);
             }
             return go;
         }

@@ -98,6 +98,10 @@ namespace GameUI.Tests
             Assert.StartsWith("graphicFragment_", fragments[1].name);
             Assert.Equal(new Vector2(50, 30), fragments[1].sizeDelta);
             Assert.Equal(new Vector2(90, 30), Lines(block)[0].sizeDelta);
+            var canvas = Scene.Ui("Canvas");
+            canvas.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+            var fragment = new Icon("[ico]", block).GetFragment(Scene.Ui("line", canvas), 100);
+            Assert.Equal(Vector3.one, fragment.transform.localScale);
 
             var wrapped = new IconBlock("abcdefgh[ico]", 100);
             wrapped.Build();
