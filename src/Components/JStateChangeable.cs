@@ -313,7 +313,7 @@ namespace GameUI.Components
         {
             // Uses Unity's overloaded equality, so this is true once the component has been
             // destroyed even though the reference is non-null.
-            return (UnityEngine.Object) this == null;
+            return this == null;
         }
     }
 }

@@ -152,7 +152,7 @@ namespace GameUI.TextEngine
 					++start;
 					continue;
 				}
-				float charWidth = (float)_textGenerator.characters[start].charWidth;
+				float charWidth = _textGenerator.characters[start].charWidth;
 				// A character that does not fit stays unconsumed for the next line.
 				if (_fragmentWidth + charWidth > availableWidth)
 				{
