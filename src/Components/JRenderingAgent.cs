@@ -57,7 +57,7 @@ namespace GameUI.Components
                                          -_selfRectTransform.sizeDelta.y * (1 - _selfRectTransform.pivot.y));
 
             var rightBottom = position + new Vector2(_selfRectTransform.sizeDelta.x, -_selfRectTransform.sizeDelta.y);
-            var boundaryLeftTop = new Vector2(0, 0);
+            var boundaryLeftTop = Vector2.zero;
             var boundaryRightBottom = boundaryLeftTop + new Vector2(_boundary.sizeDelta.x, -_boundary.sizeDelta.y);
 
             var visible = true;

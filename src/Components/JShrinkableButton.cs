@@ -87,7 +87,7 @@ namespace GameUI.Components
                 _tween = null;
             }
 
-            transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+            transform.localScale = Vector3.one;
             transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(_originalX, _originalY, 0.0f);
         }
 
