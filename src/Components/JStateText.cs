@@ -101,8 +101,7 @@ namespace GameUI.Components
             UnityEngine.UI.Text[] texts = new UnityEngine.UI.Text[StateCount];
             for (int i = 0; i < StateCount; ++i)
             {
-                UnityEngine.UI.Text text = GetStateComponent(i);
-                texts[i] = text;
+                texts[i] = GetStateComponent(i);
             }
             return texts;
         }
@@ -127,16 +126,14 @@ namespace GameUI.Components
         {
             for (int i = 0; i < StateCount; ++i)
             {
-                UnityEngine.UI.Text text = GetStateComponent(i);
-                text.SetDimensionsDirty();
+                GetStateComponent(i).SetDimensionsDirty();
             }
         }
         public void SetContinuousDimensionsDirty(bool value)
         {
             for (int i = 0; i < StateCount; ++i)
             {
-                UnityEngine.UI.Text text = GetStateComponent(i);
-                text.SetContinuousDimensionDirty(value);
+                GetStateComponent(i).SetContinuousDimensionDirty(value);
             }
         }
 

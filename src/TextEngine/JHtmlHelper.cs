@@ -40,8 +40,7 @@ namespace GameUI.TextEngine
         public bool Validate(string content)
         {
             var tagMatchList = GetTagMatchList(content);
-            var isValid = CheckTagMatchList(tagMatchList);
-            return isValid;
+            return CheckTagMatchList(tagMatchList);
         }
 
         /// <summary>

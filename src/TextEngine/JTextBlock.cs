@@ -141,8 +141,7 @@ namespace GameUI.TextEngine
 			string leftTag = HtmlHelper.GetLeftTag();
 			HtmlHelper.UpdateTagMatchStack(elementContent);
 			string rightTag = HtmlHelper.GetRightTag();
-			elementContent = leftTag + elementContent + rightTag;
-			return elementContent;
+			return leftTag + elementContent + rightTag;
 		}
 
 		protected virtual JContentElement CreateTextElement(string elementContent)
